@@ -1,0 +1,12 @@
+namespace ChessLogic
+{
+    public enum PieceType
+    {
+        Pawn,
+        Knight,
+        Bishop,
+        Rook,
+        Queen,
+        King
+    }
+}

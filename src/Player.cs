@@ -1,0 +1,9 @@
+namespace ChessLogic
+{
+    public enum Player
+    {
+        None,
+        White,
+        Black
+    }
+}

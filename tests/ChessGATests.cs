@@ -1,0 +1,70 @@
+using ChessLogic;
+
+namespace ChessLogic.Tests
+{
+    public class ChessGATests
+    {
+        //Black king on row 6 column 2, where Fitness's scripted replies start; White king and two rooks
+        private static GameState MatePosition()
+        {
+            Board board = new Board();
+            board[new Position(6, 2)] = new Piece(PieceType.King, Player.Black);
+            board[new Position(7, 7)] = new Piece(PieceType.King, Player.White);
+            board[new Position(0, 7)] = new Piece(PieceType.Rook, Player.White);
+            board[new Position(1, 7)] = new Piece(PieceType.Rook, Player.White);
+            return new GameState(Player.White, board);
+        }
+
+        private static ChessGA NewSearch()
+        {
+            GameState state = MatePosition();
+            return new ChessGA(Player.White, state, state.Board);
+        }
+
+        private static Chromosome WithMoves(int length, float fitness)
+        {
+            Chromosome c = new Chromosome();
+            c.fitness = fitness;
+            for (int i = 0; i < length; i++)
+            {
+                c.chromosome.Add(new NormalMove(new Position(i, 0), new Position(i, 1)));
+            }
+            return c;
+        }
+
+        [Fact]
+        public void CrossoverGivesNewListsWhoseGenesComeOneFromEachParent()
+        {
+            ChessGA ga = NewSearch();
+            Chromosome parent1 = WithMoves(5, 0);
+            Chromosome parent2 = WithMoves(5, 0);
+            for (int run = 0; run < 20; run++)
+            {
+                ga.Crossover(parent1, parent2, out Chromosome child1, out Chromosome child2);
+
+                Assert.NotSame(parent1.chromosome, child1.chromosome);
+                Assert.NotSame(parent2.chromosome, child2.chromosome);
+                Assert.Equal(5, child1.chromosome.Count);
+                for (int i = 0; i < 5; i++)
+                {
+                    bool straight = child1.chromosome[i] == parent1.chromosome[i] && child2.chromosome[i] == parent2.chromosome[i];
+                    bool crossed = child1.chromosome[i] == parent2.chromosome[i] && child2.chromosome[i] == parent1.chromosome[i];
+                    Assert.True(straight || crossed);
+                }
+            }
+        }
+
+        [Fact]
+        public void RouletteWheelPicksTheOnlyFitChromosomeAndStillPicksWhenNoneIsFit()
+        {
+            ChessGA ga = NewSearch();
+            List<Chromosome> oneFit = new List<Chromosome> { WithMoves(2, 0), WithMoves(2, 0.5f), WithMoves(2, 0) };
+            List<Chromosome> noneFit = new List<Chromosome> { WithMoves(2, 0), WithMoves(2, 0) };
+            for (int run = 0; run < 20; run++)
+            {
+                Assert.Same(oneFit[1], ga.RouletteWheelSelection(oneFit));
+                Assert.Contains(ga.RouletteWheelSelection(noneFit), noneFit);
+            }
+        }
+    }
+}
