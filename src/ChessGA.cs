@@ -129,7 +129,7 @@ namespace ChessLogic
 
                 Debug.WriteLine("Creating new population");
 
-                generationCount++;
+                Generation++;
                 // Each pass adds three chromosomes, so the new population can overshoot pop_size
                 // by up to two. With pop_size 10, four passes give 12.
                 while (newPopulation.Count < deserializedValues.pop_size)
@@ -221,7 +221,7 @@ namespace ChessLogic
             }
 
             //See how close we are to getting checkmate
-            int possibleMoves = checkmateGameState.AllLegalMoveFor(checkmateGameState.CurrentPlayer).Count();
+            int possibleMoves = checkmateGameState.AllLegalMoveFor(GAPlayer.Opponent()).Count();
             switch (possibleMoves)
             {
                 case 0:

@@ -32,6 +32,33 @@ namespace ChessLogic.Tests
             return c;
         }
 
+        private static Chromosome Line(params (int, int, int, int)[] moves)
+        {
+            Chromosome c = new Chromosome();
+            foreach ((int fromRow, int fromColumn, int toRow, int toColumn) in moves)
+            {
+                c.chromosome.Add(new NormalMove(new Position(fromRow, fromColumn), new Position(toRow, toColumn)));
+            }
+            return c;
+        }
+
+        [Fact]
+        public void FitnessScoresMateOneAnEmptyStartZeroAndTwoKingMovesPointEight()
+        {
+            ChessGA ga = NewSearch();
+            Chromosome mate = Line((0, 7, 0, 0), (1, 7, 1, 1));
+            Chromosome emptyStart = Line((3, 3, 3, 4), (1, 7, 1, 1));
+            Chromosome twoLeft = Line((0, 7, 0, 1), (7, 7, 7, 6));
+
+            ga.Fitness(mate);
+            ga.Fitness(emptyStart);
+            ga.Fitness(twoLeft);
+
+            Assert.Equal(1f, mate.fitness);
+            Assert.Equal(0f, emptyStart.fitness);
+            Assert.Equal(0.8f, twoLeft.fitness);
+        }
+
         [Fact]
         public void CrossoverGivesNewListsWhoseGenesComeOneFromEachParent()
         {
