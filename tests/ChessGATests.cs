@@ -43,6 +43,23 @@ namespace ChessLogic.Tests
         }
 
         [Fact]
+        public void RunFindsTheMateAndReportsEachGeneration()
+        {
+            ChessGA ga = NewSearch();
+            int reported = 0;
+            ga.PropertyChanged += (sender, e) => reported++;
+
+            ga.Run();
+
+            Chromosome found = new Chromosome();
+            found.chromosome = ga.movesToExecute!;
+            NewSearch().Fitness(found);
+            Assert.Equal(1f, found.fitness);
+            Assert.True(ga.Generation > 0);
+            Assert.Equal(ga.Generation, reported);
+        }
+
+        [Fact]
         public void FitnessScoresMateOneAnEmptyStartZeroAndTwoKingMovesPointEight()
         {
             ChessGA ga = NewSearch();
