@@ -168,10 +168,12 @@ namespace ChessLogic
                 population = newPopulation;
 
                 //Stop running if we have reached the max generations
-                if (generationCount >= deserializedValues.max_generations)
+                if (!solutionFound && generationCount >= deserializedValues.max_generations)
                 {
                     Debug.WriteLine("Max generations reached, exiting");
 
+                    //Score the new population so its best chromosome is picked on real fitness
+                    population.ForEach(Fitness);
                     Chromosome eliteChild = population.OrderByDescending(c => c.fitness).First();
                     foreach (Move move in eliteChild.chromosome)
                     {
@@ -249,7 +251,7 @@ namespace ChessLogic
                     fitness = 0.3f;
                     break;
                 case 8:
-                    fitness = 0.0f;
+                    fitness = 0.2f;
                     break;
                 default:
                     fitness = 0.1f;

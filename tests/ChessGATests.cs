@@ -60,6 +60,22 @@ namespace ChessLogic.Tests
         }
 
         [Fact]
+        public void RunQueuesAMateFoundInTheLastAllowedGenerationOnce()
+        {
+            //One generation of 1000 lines, whose scoring nearly always holds a mate
+            string settings = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(settings, "gaValues.json"), "{\"pop_size\": 1000, \"chromosome_length\": 2, \"max_generations\": 1, \"mutation_rate\": 0.1, \"crossover_rate\": 0.7, \"elite_threshold\": 0.8}");
+            string workingDirectory = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(settings);
+            ChessGA ga = NewSearch();
+            Directory.SetCurrentDirectory(workingDirectory);
+
+            ga.Run();
+
+            Assert.Equal(2, ga.movesToExecute!.Count);
+        }
+
+        [Fact]
         public void FitnessScoresMateOneAnEmptyStartZeroAndTwoKingMovesPointEight()
         {
             ChessGA ga = NewSearch();
