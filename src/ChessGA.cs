@@ -273,8 +273,8 @@ namespace ChessLogic
             Debug.WriteLine("Mutating");
 
             int ind = rand.Next(chromosome.chromosome.Count);
-            int TwoOrThree = rand.Next(legalMoves.Count());
-            chromosome.chromosome[ind] = legalMoves.ElementAt(TwoOrThree);
+            int moveIndex = rand.Next(legalMoves.Count());
+            chromosome.chromosome[ind] = legalMoves.ElementAt(moveIndex);
         }
 
         public void Crossover(Chromosome parent1, Chromosome parent2, out Chromosome child1, out Chromosome child2)
