@@ -50,7 +50,6 @@ namespace ChessLogic
             GAPlayer = gAPlayer;
             this.gameState = gameState;
             this.board = board;
-            legalMoves = new List<Move>();
             // The legal moves are taken once, from the starting state for GAPlayer, and every gene
             // in every generation is drawn from this list.
             legalMoves = gameState.AllLegalMoveFor(gAPlayer);
@@ -152,12 +151,7 @@ namespace ChessLogic
                     //Add two crossover chromosomes to the population
                     Chromosome parent1 = RouletteWheelSelection(population);
                     Chromosome parent2 = RouletteWheelSelection(population);
-                    Chromosome child1 = new Chromosome();
-                    Chromosome child2 = new Chromosome();
-                    child1.chromosome = new List<Move>();
-                    child2.chromosome = new List<Move>();
-
-                    Crossover(parent1, parent2, out child1, out child2);
+                    Crossover(parent1, parent2, out Chromosome child1, out Chromosome child2);
 
                     Mutate(child1);
                     Mutate(child2);
